@@ -6,6 +6,7 @@ using System.IO;
 using System.Web;
 using System.Xml;
 using System.Collections.Generic;
+using RutaEmpresaGlobal = GlobServiceFE.Helper.RutaEmpresaGlobal;
 
 namespace GlobServiceFE.Clases
 {
