@@ -50,6 +50,24 @@ namespace GlobServiceFE.Tests
         }
 
         [Fact]
+        public void SetupSimpleDejaSoloLaUltimaCuenta()
+        {
+            Empresa("20000000005", "<mainConfig><CorreoBool>True</CorreoBool><Emails><Email><Id>FAC</Id></Email></Emails></mainConfig>");
+
+            Assert.Equal("0|se ha actualizado el setup correo", servicio.UpdateSetupEmail(Setup("N", "", "ventas@empresa.pe", "secreta1"), "20000000005"));
+            Assert.Equal("0|se ha actualizado el setup correo", servicio.UpdateSetupEmail(Setup("N", "", "compras@empresa.pe", "secreta2", "587"), "20000000005"));
+            XmlElement config = Config("20000000005");
+            Assert.Equal("False", config.SelectSingleNode("MultiCorreo").InnerText);
+            Assert.Equal(1, config.SelectNodes("EmailEnvio").Count);
+            Assert.Equal("compras@empresa.pe", config.SelectSingleNode("EmailEnvio").InnerText);
+            Assert.Equal("secreta2", Desencriptar.DecryptKey(config.SelectSingleNode("Contraseña").InnerText));
+            Assert.Equal("127.0.0.1", config.SelectSingleNode("Dominio").InnerText);
+            Assert.Equal("587", config.SelectSingleNode("Puerto").InnerText);
+            Assert.Equal("False", config.SelectSingleNode("SSL").InnerText);
+            Assert.False(config.SelectSingleNode("Emails").HasChildNodes);
+        }
+
+        [Fact]
         public void SetupRespondeLosErrores()
         {
             Directory.CreateDirectory("App_Data/20000000004");

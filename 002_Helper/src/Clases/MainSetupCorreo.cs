@@ -115,7 +115,7 @@ namespace GlobServiceFE.Clases
                         {
                             { "EmailEnvio", setCorreo},
                             { "Contraseña", setClave},
-                            { "Domino", setDominio},
+                            { "Dominio", setDominio},
                             { "Puerto", setPuerto.ToString()},
                             { "SSL", setSSL}
                         };
@@ -127,7 +127,7 @@ namespace GlobServiceFE.Clases
                                 { keyIn.Key, keyIn.Value}
                             };
 
-                            XmlNode node = this._Add_Correo_Default(keyVal);
+                            XmlNode node = this._Add_Correo_Default(keyValIn);
                             xmlRoot.InsertAfter(node, xmlRoot.LastChild);
 
                         }
@@ -256,12 +256,13 @@ namespace GlobServiceFE.Clases
             foreach (KeyValuePair<string, string> itemPar in keyVal)
             {
 
-                if (this.rdoc.SelectSingleNode(itemPar.Key) != null)
+                if (this.rdoc.DocumentElement.SelectSingleNode(itemPar.Key) != null)
                 {
-                    XmlNode node = rdoc.CreateElement(itemPar.Key);
-                    node.InnerText = itemPar.Value;
-                    return node;
+                    this.rdoc.DocumentElement.RemoveChild(this.rdoc.DocumentElement.SelectSingleNode(itemPar.Key));
                 }
+                XmlNode node = rdoc.CreateElement(itemPar.Key);
+                node.InnerText = itemPar.Value;
+                return node;
             }
             return null;
         }
