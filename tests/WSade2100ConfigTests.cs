@@ -34,7 +34,8 @@ namespace GlobServiceFE.Tests
         [Fact]
         public void SetupMultipleAgregaYActualizaElCorreoPorId()
         {
-            Empresa("20000000001", "<mainConfig><CorreoBool>True</CorreoBool><Emails /></mainConfig>");
+            // Empresa que tenia una sola cuenta
+            Empresa("20000000001", "<mainConfig><CorreoBool>True</CorreoBool><Emails /><MultiCorreo>False</MultiCorreo><EmailEnvio>ventas@empresa.pe</EmailEnvio></mainConfig>");
 
             Assert.Equal("0|se ha actualizado el setup correo", servicio.UpdateSetupEmail(Setup("S", "FAC", "facturas@empresa.pe", "secreta1"), "20000000001"));
             XmlNode email = Config("20000000001").SelectSingleNode("Emails/Email");
@@ -44,6 +45,7 @@ namespace GlobServiceFE.Tests
             Assert.Equal("0|se ha actualizado el setup correo", servicio.UpdateSetupEmail(Setup("S", "FAC", "ventas@empresa.pe", "secreta2"), "20000000001"));
             XmlElement config = Config("20000000001");
             Assert.Equal("True", config.SelectSingleNode("MultiCorreo").InnerText);
+            Assert.Null(config.SelectSingleNode("EmailEnvio"));
             Assert.Equal(1, config.SelectNodes("Emails/Email").Count);
             Assert.Equal("ventas@empresa.pe", config.SelectSingleNode("Emails/Email/EmailEnvio").InnerText);
             Assert.Equal("secreta2", Desencriptar.DecryptKey(config.SelectSingleNode("Emails/Email/Contraseña").InnerText));

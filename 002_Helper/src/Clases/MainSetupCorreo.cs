@@ -166,6 +166,10 @@ namespace GlobServiceFE.Clases
                             node.InnerText = "True";
                             xmlRoot.InsertAfter(node, xmlRoot.LastChild);
                         }
+                        else
+                        {
+                            xmlRoot.SelectSingleNode("/mainConfig/MultiCorreo").InnerText = "True";
+                        }
 
                         XmlNode isNodeState = null;
                         string rowValid = "1";
