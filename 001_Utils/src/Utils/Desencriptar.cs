@@ -1,11 +1,12 @@
 using System;
+using System.Configuration;
 using System.Text;
 
 namespace ClassLibraryTools.Utils
 {
     public static class Desencriptar
     {
-        private static string key = "YOUR_ENCRYPTION_KEY";
+        private static string key = ConfigurationManager.AppSettings["ClaveEncriptacion"];
 
         public static string DecryptKey(string clave)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -6,7 +7,7 @@ namespace ClassLibraryTools.Utils
 {
     public static class Encriptar
     {
-        private static string key = "YOUR_ENCRYPTION_KEY";
+        private static string key = ConfigurationManager.AppSettings["ClaveEncriptacion"];
 
         public static string EncryptKey(string cadena)
         {
