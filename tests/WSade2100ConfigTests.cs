@@ -67,6 +67,11 @@ namespace GlobServiceFE.Tests
             Assert.Equal("587", config.SelectSingleNode("Puerto").InnerText);
             Assert.Equal("False", config.SelectSingleNode("SSL").InnerText);
             Assert.False(config.SelectSingleNode("Emails").HasChildNodes);
+
+            // Config sin <Emails>: igual se guarda la cuenta
+            Empresa("20000000006", "<mainConfig><CorreoBool>True</CorreoBool></mainConfig>");
+            Assert.Equal("0|se ha actualizado el setup correo", servicio.UpdateSetupEmail(Setup("N", "", "ventas@empresa.pe", "secreta1"), "20000000006"));
+            Assert.Equal("ventas@empresa.pe", Config("20000000006").SelectSingleNode("EmailEnvio").InnerText);
         }
 
         [Fact]

@@ -132,7 +132,7 @@ namespace GlobServiceFE.Clases
 
                         }
 
-                        xmlRoot.SelectSingleNode("//Emails").RemoveAll();
+                        xmlRoot.SelectSingleNode("//Emails")?.RemoveAll();
                     }
 
                     if (setMultiple.Equals("S"))
