@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace ClassLibraryTools.Utils
@@ -10,19 +11,19 @@ namespace ClassLibraryTools.Utils
 
         public static string DecryptKey(string clave)
         {
-            byte[] array = Convert.FromBase64String(clave);
-            System.Security.Cryptography.MD5CryptoServiceProvider mD5CryptoServiceProvider = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            byte[] key = mD5CryptoServiceProvider.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Desencriptar.key));
-            mD5CryptoServiceProvider.Clear();
-            System.Security.Cryptography.TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new System.Security.Cryptography.TripleDESCryptoServiceProvider
+            byte[] cifrado = Convert.FromBase64String(clave);
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] claveHash = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
+            md5.Clear();
+            TripleDESCryptoServiceProvider tripleDes = new TripleDESCryptoServiceProvider
             {
-                Key = key,
-                Mode = System.Security.Cryptography.CipherMode.ECB,
-                Padding = System.Security.Cryptography.PaddingMode.PKCS7
+                Key = claveHash,
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
             };
-            byte[] bytes = tripleDESCryptoServiceProvider.CreateDecryptor().TransformFinalBlock(array, 0, array.Length);
-            tripleDESCryptoServiceProvider.Clear();
-            return System.Text.Encoding.UTF8.GetString(bytes);
+            byte[] resultado = tripleDes.CreateDecryptor().TransformFinalBlock(cifrado, 0, cifrado.Length);
+            tripleDes.Clear();
+            return Encoding.UTF8.GetString(resultado);
         }
     }
 }

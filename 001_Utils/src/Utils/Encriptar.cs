@@ -11,17 +11,17 @@ namespace ClassLibraryTools.Utils
 
         public static string EncryptKey(string cadena)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(cadena);
-            MD5CryptoServiceProvider mD5CryptoServiceProvider = new MD5CryptoServiceProvider();
-            byte[] key = mD5CryptoServiceProvider.ComputeHash(Encoding.UTF8.GetBytes(Encriptar.key));
-            mD5CryptoServiceProvider.Clear();
-            TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-            tripleDESCryptoServiceProvider.Key = key;
-            tripleDESCryptoServiceProvider.Mode = CipherMode.ECB;
-            tripleDESCryptoServiceProvider.Padding = PaddingMode.PKCS7;
-            byte[] inArray = tripleDESCryptoServiceProvider.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
-            tripleDESCryptoServiceProvider.Clear();
-            return Convert.ToBase64String(inArray, 0, inArray.Length);
+            byte[] cadenaBytes = Encoding.UTF8.GetBytes(cadena);
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] claveHash = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
+            md5.Clear();
+            TripleDESCryptoServiceProvider tripleDes = new TripleDESCryptoServiceProvider();
+            tripleDes.Key = claveHash;
+            tripleDes.Mode = CipherMode.ECB;
+            tripleDes.Padding = PaddingMode.PKCS7;
+            byte[] resultado = tripleDes.CreateEncryptor().TransformFinalBlock(cadenaBytes, 0, cadenaBytes.Length);
+            tripleDes.Clear();
+            return Convert.ToBase64String(resultado, 0, resultado.Length);
         }
 
     }

@@ -24,20 +24,20 @@ namespace ClassLibraryTools.Utils
         public RutaEmpresaGlobal(string ruc)
         {
 
-            var PathConfiGglobal = ConfigurationManager.AppSettings["ConfigGlobal"];
+            var pathConfigGlobal = ConfigurationManager.AppSettings["ConfigGlobal"];
 
             string RaizEmpresa = "";
 
-            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();           
-            doc.Load(PathConfiGglobal);
+            XmlDocument doc = new XmlDocument();
+            doc.Load(pathConfigGlobal);
 
             XmlNodeList nodelist = doc.SelectNodes("/ConfigGlobal");
 
-            foreach (XmlNode caja in nodelist)
+            foreach (XmlNode itemNode in nodelist)
             {
-                RaizEmpresa = caja.SelectSingleNode("Raiz").InnerText;
-                Convertidorpdf = caja.SelectSingleNode("Convertidorpdf").InnerText;
-                PathPDF = caja.SelectSingleNode("PathPDF").InnerText + ruc + @"\\";
+                RaizEmpresa = itemNode.SelectSingleNode("Raiz").InnerText;
+                Convertidorpdf = itemNode.SelectSingleNode("Convertidorpdf").InnerText;
+                PathPDF = itemNode.SelectSingleNode("PathPDF").InnerText + ruc + @"\\";
             }
             this.RaizEmpresa = RaizEmpresa;
             ORIGEN = RaizEmpresa + ruc + @"\ORIGEN\PLANILLA\";
