@@ -50,8 +50,7 @@ namespace GlobServiceFE.Clases
                 this.rdoc = new XmlDocument();
                 this.rdoc.Load(PathEmpresa.CONFIG);
 
-                XmlElement xmlRoot;
-                xmlRoot = rdoc.DocumentElement;
+                XmlElement xmlRoot = rdoc.DocumentElement;
 
                 XmlNodeList nodeSetup = xdoc.SelectNodes("/mainSetup");
                 XmlNodeList nodeConfig = this.rdoc.SelectNodes("/mainConfig");
@@ -171,26 +170,26 @@ namespace GlobServiceFE.Clases
                             xmlRoot.SelectSingleNode("/mainConfig/MultiCorreo").InnerText = "True";
                         }
 
-                        XmlNode isNodeState = null;
-                        string rowValid = "1";
+                        XmlNode nodeEmails = null;
+                        string faltaEmails = "1";
                         try
                         {
-                            isNodeState = xmlRoot.SelectSingleNode("/mainConfig/Emails");
+                            nodeEmails = xmlRoot.SelectSingleNode("/mainConfig/Emails");
                         }
                         catch (Exception)
                         {
-                            rowValid = "1";
+                            faltaEmails = "1";
                         }
                         finally
                         {
-                            if (isNodeState != null)
+                            if (nodeEmails != null)
                             {
-                                rowValid = "0";
+                                faltaEmails = "0";
                             }
                         }
 
 
-                        if (rowValid.Equals("1"))
+                        if (faltaEmails.Equals("1"))
                         {
                             XmlNode nodeXml = this.rdoc.CreateElement("Emails");
                             XmlNode node = this._Crear_Correo(setId, setCorreo, setClave, setDominio, setPuerto, setSSL);
@@ -198,18 +197,16 @@ namespace GlobServiceFE.Clases
                             xmlRoot.InsertAfter(nodeXml, xmlRoot.LastChild);
                         }
 
-                        if (rowValid.Equals("0"))
+                        if (faltaEmails.Equals("0"))
                         {
-                            XmlNode nodeRoot = this.rdoc.SelectSingleNode("//Emails");
                             XmlNodeList nodeEmail = this.rdoc.SelectNodes("//Emails/Email");
                             XmlNode nodeXml = this._Crear_Correo(setId, setCorreo, setClave, setDominio, setPuerto, setSSL);
 
-                            string keyB = "N";
+                            string existeId = "N";
 
 
                             foreach (XmlNode itemnode in nodeEmail)
                             {
-                                string Id = itemnode.SelectSingleNode("Id").InnerText;
                                 if (itemnode.SelectSingleNode("Id").InnerText == setId)
                                 {
                                     itemnode.SelectSingleNode("EmailEnvio").InnerText = setCorreo;
@@ -217,10 +214,10 @@ namespace GlobServiceFE.Clases
                                     itemnode.SelectSingleNode("Dominio").InnerText = setDominio;
                                     itemnode.SelectSingleNode("Puerto").InnerText = setPuerto.ToString();
                                     itemnode.SelectSingleNode("SSL").InnerText = setSSL;
-                                    keyB = "S";
+                                    existeId = "S";
                                 }
                             }
-                            if (keyB == "N")
+                            if (existeId == "N")
                             {
                                 xmlRoot.SelectSingleNode("/mainConfig/Emails").AppendChild(nodeXml);
                             }
@@ -231,7 +228,7 @@ namespace GlobServiceFE.Clases
 
                 }
                 string xmls = rdoc.InnerXml;
-                System.IO.File.WriteAllText(@PathEmpresa.CONFIG, xmls);
+                File.WriteAllText(PathEmpresa.CONFIG, xmls);
 
                 res = "se ha actualizado el setup correo";
                 this.txtLog(ruc + "_" + res);
@@ -240,7 +237,7 @@ namespace GlobServiceFE.Clases
                 this.txtLog(ruc + "_" + "Se enviara un correo de prueba");
                 // SE ENVIA CORREO DE PRUEBA
                 var mailMethod = new MainSendMail();
-                string mainResponse = mailMethod.Main(ToCorreo, ruc, setId);
+                mailMethod.Main(ToCorreo, ruc, setId);
 
                 res = "0|"+res;
             }
