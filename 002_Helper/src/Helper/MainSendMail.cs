@@ -83,8 +83,7 @@ namespace GlobServiceFE.Helper
                     MailMessage mail = new MailMessage();
                     string pathMail = "\\Template\\Plantilla.html";
                     string basePath = System.IO.Path.GetDirectoryName(HttpContext.Current.Server.MapPath("~/"));
-                    string fullPath = string.Empty;
-                    fullPath = basePath + pathMail;
+                    string fullPath = basePath + pathMail;
                     string mailBody = File.ReadAllText(fullPath, Encoding.UTF8);
                     mailBody = mailBody.Replace("#MAIL#", emMail.EmailEnvio);
                     mailBody = mailBody.Replace("#DOMINIO#", emMail.Dominio);
@@ -116,7 +115,7 @@ namespace GlobServiceFE.Helper
                     {
                         if (emMail.CC != "")
                         {
-                            emMail.CC = emMail.CC.Replace(char.Parse(":"), char.Parse(";"));
+                            emMail.CC = emMail.CC.Replace(':', ';');
                             string[] copy = emMail.CC.Split(';');
                             foreach (string cc in copy)
                             {

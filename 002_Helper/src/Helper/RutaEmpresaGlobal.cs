@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Configuration;
 using System.Web;
 using System.Xml;
@@ -22,7 +21,6 @@ namespace GlobServiceFE.Helper
             XmlDocument xdoc = new XmlDocument();
             xdoc.Load(pathConfigGlobal);
             XmlNodeList nodeConfigGlobal = xdoc.SelectNodes("/ConfigGlobal");
-            List<string> datosQXML = new List<string>();
 
             foreach (XmlNode itemNode in nodeConfigGlobal)
             {
